@@ -1,0 +1,36 @@
+using UnityEngine;
+
+/// <summary>
+/// The trigger volume that feeds enemies in view to the player's auto-fire.
+/// </summary>
+public class PlayerFOV : MonoBehaviour
+{
+    public PlayerControl playerController;
+
+    void Start()
+    {
+
+    }
+
+    private void OnTriggerStay(Collider coll)
+    {
+        string tag = coll.tag;
+
+        if (tag == "Enemy")
+        {
+            // Fires every physics step while the enemy stays inside; Shoot does its own rate
+            // limiting.
+            playerController.Shoot(coll.gameObject);
+        }
+    }
+
+    private void OnTriggerExit(Collider coll)
+    {
+        string tag = coll.tag;
+
+        if (tag == "Enemy")
+        {
+            playerController.RemoveZombieFromList(coll.gameObject);
+        }
+    }
+}
