@@ -29,7 +29,8 @@ public class LevelSelectManager : MonoBehaviour
             currIndex = 1;
         }
         
-        isHighlighting = false;
+        toPosX = posX[currIndex];
+        isHighlighting = true;
     }
 
     void Update()

@@ -886,11 +886,11 @@ public class PlayerControl : MonoBehaviour
     }
 
     /// <summary>
-    /// Reads gameManager without a tutorial check, so it needs a GameManager in the scene.
+    /// Ignored once the game is over: the tutorial's in the tutorial, the level's otherwise.
     /// </summary>
     public void PlayerDamage(int zombiePower)
     {
-        if (!gameManager.isGameOver)
+        if (isTutorial ? !tutorialManager.isGameOver : !gameManager.isGameOver)
         {
             currHealth -= zombiePower;
 

@@ -313,7 +313,42 @@ public class TutorialManager : MonoBehaviour {
 
 	}
 
+	// A toggle: a second call closes the menu. The rifle and shotgun entries appear only once those
+	// weapons are saved as owned.
 	public void ShowWeaponSelection() {
+		if (!weaponSelectionPanel.activeInHierarchy) {
+			if (!playerController.reloading) {
+				currWeaponBG.sprite = weaponButtonBG [1];
+				handgunSelect.SetEquipped (false);
+				rifleSelect.SetEquipped (false);
+				shotgunSelect.SetEquipped (false);
+				switch (playerController.weapon.gunType) {
+				case Gun.Type.HANDGUN:
+					handgunSelect.SetEquipped ();
+					break;
+				case Gun.Type.RIFLE:
+					rifleSelect.SetEquipped ();
+					break;
+				case Gun.Type.SHOTGUN:
+					shotgunSelect.SetEquipped ();
+					break;
+				}
+				handgunSelect.Show ();
+				if (PlayerPrefs.GetInt (Consts.HAVE_SECONDARY_WEAPON, 0) == 1) {
+					rifleSelect.Show ();
+				}
+				if (PlayerPrefs.GetInt (Consts.HAVE_THIRD_WEAPON, 0) == 1) {
+					shotgunSelect.Show ();
+				}
+				weaponSelectionPanel.SetActive (true);
+			}
+			else {
+				objectiveNotif.Show ("Reloading..", false);
+			}
+		}
+		else {
+			CloseWeaponSelection ();
+		}
 	}
 
 	public void CloseWeaponSelection() {
