@@ -30,7 +30,7 @@ public static class Program
             if (words.Length == 0) continue;
             if (Console.IsInputRedirected) Console.WriteLine("> " + line.Trim());
             if (words[0] == "quit") break;
-            try { Run(words); }
+            try { Run(line); }
             catch (Exception e) when (e is FormatException || e is ArgumentException || e is IndexOutOfRangeException) { Console.WriteLine(Help); }
             output.Flush();
             output.Forget();
@@ -40,8 +40,10 @@ public static class Program
         return 0;
     }
 
-    static void Run(string[] w)
+    /// <summary>Runs one command line (not quit).</summary>
+    public static void Run(string line)
     {
+        var w = line.Split(' ', StringSplitOptions.RemoveEmptyEntries);
         switch (w[0])
         {
             case "wait": Engine.Run(float.Parse(w[1], System.Globalization.CultureInfo.InvariantCulture)); break;

@@ -298,10 +298,10 @@ public static class Scenes
                 var bg = Img("TutorialStep" + i + "BG", text.transform, 0, 0, 500, 60);
                 tuto.listTutorial.Add(With<Tutorial>(area, t => { t.tutorialUI = text; t.tutorialBG = bg; t.tutorialIndex = i; }));
             }
-            foreach (var (type, z) in new[] { (Enums.ItemType.HEALTH, 28f), (Enums.ItemType.KEY, 38f), (Enums.ItemType.AMMO_RIFLE, 44f) })
+            foreach (var (type, z) in new[] { (Enums.ItemType.HEALTH, 28f), (Enums.ItemType.KEY, 38f) })
             {
                 var item = Item(type, true);
-                item.transform.position = new Vector3(3, 0, z);
+                item.transform.position = new Vector3(0, 0, z);
                 tuto.listItems.Add(item.GetComponent<Collectibles>());
             }
             foreach (var x in new[] { -3f, 3f })
@@ -310,6 +310,7 @@ public static class Scenes
                 zombie.transform.position = new Vector3(x, 0, 22);
                 var control = zombie.GetComponent<ZombieControl>();
                 control.initHealth = control.health = 50;
+                control.power = 5;
                 control.state = ZombieControl.ZombieState.IDLE;
             }
             tuto.gameFinishPanel = finish; tuto.gameOverPanel = over; tuto.gamePausePanel = pause.gameObject;
@@ -400,7 +401,7 @@ public static class Scenes
         fov.AddComponent<PlayerFOV>().playerController = c;
         c.listWeapon = guns;
         c.listFlare = flares;
-        c.rotationSpeed = 90;
+        c.rotationSpeed = 60;
         c.healthBar = Img("HealthBar", hud, -400, 320, 300, 20);
         c.staminaBar = Img("StaminaBar", hud, -400, 290, 300, 10);
         c.bulletCountText = Txt("BulletCount", hud, "", 420, -320);
