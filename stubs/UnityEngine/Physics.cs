@@ -1,4 +1,5 @@
-// Stand-in for the Unity engine's physics: each collider is an axis-aligned box in world space. Linecast and
+// Stand-in for the Unity engine's physics: each collider is an axis-aligned box in world space (around its
+// turned local box). Linecast and
 // Raycast find the nearest collider a segment crosses; each step sends OnTriggerEnter/Stay/Exit to the scripts
 // of both objects of every overlapping pair where one collider is a trigger. Also CharacterController,
 // Rigidbody and NavMeshAgent.
@@ -18,8 +19,20 @@ namespace UnityEngine
         public Vector3 center;
 
         internal abstract Vector3 HalfSize { get; }
-        internal Vector3 Min => transform.position + center - HalfSize;
-        internal Vector3 Max => transform.position + center + HalfSize;
+        internal Vector3 Min => WorldCenter - WorldHalfSize;
+        internal Vector3 Max => WorldCenter + WorldHalfSize;
+        Vector3 WorldCenter => transform.position + transform.rotation * center;
+
+        /// <summary>Half the size of the world box around the turned local box.</summary>
+        Vector3 WorldHalfSize
+        {
+            get
+            {
+                var q = transform.rotation;
+                Vector3 e = HalfSize, ax = q * Vector3.right * e.x, ay = q * Vector3.up * e.y, az = q * Vector3.forward * e.z;
+                return new Vector3(Math.Abs(ax.x) + Math.Abs(ay.x) + Math.Abs(az.x), Math.Abs(ax.y) + Math.Abs(ay.y) + Math.Abs(az.y), Math.Abs(ax.z) + Math.Abs(ay.z) + Math.Abs(az.z));
+            }
+        }
         internal bool Live => Alive && enabled && gameObject.inWorld && gameObject.activeInHierarchy;
 
         internal override void Cloned(Func<object, object> map) { id = ++lastId; }
