@@ -199,7 +199,7 @@ public static class Scenes
         // the world: floor, walls, player, cameras
         Collide<BoxCollider>(Go("Floor", tag: "Floor"), new Vector3(0, -0.51f, 0), false, c => c.size = new Vector3(200, 1, 200));
         var walls = new[] { ("Wall1", new Vector3(-20, 0, 0), new Vector3(1, 3, 30)), ("Wall2", new Vector3(25, 0, -30), new Vector3(20, 3, 1)),
-                            ("Wall3", new Vector3(0, 0, 20), new Vector3(10, 3, 1)), ("Wall4", new Vector3(30, 0, 25), new Vector3(1, 3, 20)) }
+                            ("Wall3", new Vector3(-40, 0, 10), new Vector3(10, 3, 1)), ("Wall4", new Vector3(30, 0, 25), new Vector3(1, 3, 20)) }
             .Select(w =>
             {
                 var wall = Go(w.Item1, null, w.Item2, "Wall");
@@ -279,7 +279,7 @@ public static class Scenes
             start.transform.rotation = facing;
             game.listStartPoints.Add(start);
             game.listFinishPoints.Add(Exit("FinishPoint" + (i + 1), finishes[i]));
-            var spawn = Go("SpawnPoint" + (i + 1), null, starts[i] + facing * new Vector3(0, 0, 12));
+            var spawn = Go("SpawnPoint" + (i + 1), null, starts[i] + facing * new Vector3(0, 0, 11));
             Collide<SphereCollider>(spawn, Vector3.zero, true, c => c.radius = 25);
             With<SpawnPoint>(spawn, s => { s.zombieCount = 3; s.delaySpawn = 20; s.levelStage = 1; });
         }
@@ -427,7 +427,7 @@ public static class Scenes
         Collide<CapsuleCollider>(zombie, new Vector3(0, 1, 0), true);
         zombie.AddComponent<NavMeshAgent>();
         var anim = zombie.AddComponent<Animator>();
-        anim.AddClip("Attack", 1f, "ResetAttack");
+        anim.AddClip("Attack", 1.5f, "ResetAttack");
         anim.AddClip("Hit", 0.5f, "ResetHit");
         anim.AddClip(null, 3f, "ResetToIdle");
         var body = Go("ZombieBody", zombie.transform);
@@ -440,7 +440,7 @@ public static class Scenes
         z.bloodParticle = Go("ZombieBlood", zombie.transform).AddComponent<EllipsoidParticleEmitter>();
         z.listVoices = new List<AudioSource> { Sound("ZombieVoice1", zombie.transform), Sound("ZombieVoice2", zombie.transform) };
         z.attackSFX = Sound("ZombieAttack", zombie.transform);
-        (z.radiusChasing, z.radiusRandomWalk, z.radiusAttack) = (15f, 5f, 1.5f);
+        (z.radiusChasing, z.radiusRandomWalk, z.radiusAttack) = (8f, 4f, 1.5f);
         z.floorSearch = z.attackMask = LayerMask.GetMask("Default");
         z.delayDie = 3;
         z.runPercentage = 30;
