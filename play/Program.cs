@@ -54,14 +54,12 @@ public static class Program
                 var target = Active(w[1]);
                 if (target == null) break;
                 if (target.GetComponent<Button>() is Button b && !b.interactable) { Console.WriteLine($"({w[1]} is not interactable)"); break; }
-                target.SendMessage(w[2], w.Length > 3 ? w[3] : null);
-                Engine.Step();
+                Engine.Step(() => target.SendMessage(w[2], w.Length > 3 ? w[3] : null));
                 break;
             case "slide":
                 var slider = Active(w[1])?.GetComponent<Slider>();
                 if (slider == null) break;
-                slider.value = float.Parse(w[2], System.Globalization.CultureInfo.InvariantCulture);
-                Engine.Step();
+                Engine.Step(() => slider.value = float.Parse(w[2], System.Globalization.CultureInfo.InvariantCulture));
                 break;
             case "show":
                 var roots = w.Length > 1 ? new[] { Active(w[1]) }.Where(o => o != null) : Engine.Objects.Where(o => o.transform.parent == null && o.activeInHierarchy);

@@ -288,7 +288,7 @@ public static class Scenes
         {
             player.transform.position = Vector3.zero;
             var exitDoor = Exit("ExitDoor", new Vector3(0, 0, 52));
-            float[] areaAt = { -6, 4, 12, 24, 34, 46 };
+            float[] areaAt = { -6, 7, 12, 24, 34, 46 };
             string[] steps = { "Move with W and S", "Turn with A and D", "Zombies in view are shot for you", "Pick up the medical kit", "Pick up the exit key", "Stand at the exit to leave" };
             for (int i = 0; i < steps.Length; i++)
             {

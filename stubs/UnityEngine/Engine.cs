@@ -38,7 +38,8 @@ namespace UnityEngine
             for (int i = 0, n = (int)Math.Round(seconds / FrameTime); i < n; i++) Step();
         }
 
-        public static void Step()
+        /// <summary>One frame; events (the host's UI input) are handled after the Start calls, before Update.</summary>
+        public static void Step(Action events = null)
         {
             Time.deltaTime = FrameTime * Time.timeScale;
             var answers = later.ToArray();
@@ -54,6 +55,7 @@ namespace UnityEngine
                 }
             }
             if (Time.timeScale > 0) Physics.Step();
+            events?.Invoke();
             var running = Behaviours().Where(b => b.started).ToList();
             foreach (var b in running) if (b.Alive && b.isActiveAndEnabled) Call(b, "Update");
             foreach (var a in running.OfType<Animator>()) if (a.Alive && a.isActiveAndEnabled) a.Step();
