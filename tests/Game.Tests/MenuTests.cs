@@ -57,6 +57,7 @@ public class MenuTests : GameTest
         Load("MainMenu");
         Do("wait 12");
         Do("click Play GoToLevelSelection");
+        Do("wait 0.1");
         Assert.Equal(175f, ((RectTransform)Find("ScrollArea").transform).anchoredPosition.x);
 
         Assert.Equal("THIS STAGE IS LOCKED", Get<Text>("Stage2Description").text);
@@ -105,6 +106,7 @@ public class MenuTests : GameTest
         Load("MainMenu");
         Do("wait 12");
         Do("click Armory GoToArmory");
+        Do("wait 0.1");
         Assert.Equal("120", Get<Text>("Coins").text);
 
         Do("click DataManager BuyItem " + Consts.KEY_MZA9);
