@@ -25,12 +25,10 @@ namespace UnityEngine
         }
 
         public void SetFloat(string name, float value) => floats[name] = value;
-        public float GetFloat(string name) => floats.GetValueOrDefault(name);
         public void SetBool(string name, bool value) => bools[name] = value;
         public bool GetBool(string name) => bools.GetValueOrDefault(name);
         public void SetTrigger(string name) => triggers.Add(name);
         public void SetLayerWeight(int layerIndex, float weight) => layerWeights[layerIndex] = weight;
-        public float GetLayerWeight(int layerIndex) => layerWeights.GetValueOrDefault(layerIndex);
 
         /// <summary>
         /// Gives the animator a clip of the given length that starts on parameter (null: plays all the time)

@@ -65,7 +65,6 @@ namespace UnityEngine
             toDestroy.Clear();
             foreach (var o in dead) DestroyNow(o);
             Input.EndFrame();
-            Time.frameCount++;
             SceneManagement.SceneManager.LoadPending();
         }
 
@@ -267,7 +266,6 @@ namespace UnityEngine
     {
         public static float deltaTime = Engine.FrameTime;
         public static float timeScale = 1f;
-        public static int frameCount;
     }
 }
 

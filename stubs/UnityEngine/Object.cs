@@ -76,8 +76,6 @@ namespace UnityEngine
         }
 
         public T GetComponent<T>() => (T)(object)components.FirstOrDefault(c => c is T);
-        public Component GetComponent(Type t) => components.FirstOrDefault(t.IsInstanceOfType);
-        public T[] GetComponents<T>() => components.OfType<T>().ToArray();
         public T AddComponent<T>() where T : Component => (T)AddComponent(typeof(T));
 
         public Component AddComponent(Type t)

@@ -181,8 +181,6 @@ namespace UnityEngine
         public float speed = 3.5f;
         Vector3? destination;
 
-        public bool hasPath => destination.HasValue;
-
         public float remainingDistance => destination is Vector3 d
             ? Vector3.Distance(new Vector3(d.x, 0, d.z), new Vector3(transform.position.x, 0, transform.position.z))
             : float.PositiveInfinity;

@@ -37,7 +37,6 @@ namespace UnityEngine.UI
     public class Slider : Selectable
     {
         float current;
-        public float minValue = 0f, maxValue = 1f;
 
         /// <summary>Raised when value changes, as the scene's wiring of a Unity slider is.</summary>
         public event Action<float> onValueChanged;
@@ -47,7 +46,7 @@ namespace UnityEngine.UI
             get => current;
             set
             {
-                float v = Mathf.Clamp(value, minValue, maxValue);
+                float v = Mathf.Clamp01(value);
                 if (v == current) return;
                 current = v;
                 onValueChanged?.Invoke(v);
