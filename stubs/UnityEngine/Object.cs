@@ -24,7 +24,6 @@ namespace UnityEngine
         }
 
         public static bool operator !=(Object a, Object b) => !(a == b);
-        public static implicit operator bool(Object o) => o != null;
         public override bool Equals(object o) => ReferenceEquals(this, o) || (o is null && !Alive);
         public override int GetHashCode() => base.GetHashCode();
         public override string ToString() => name;
@@ -61,7 +60,6 @@ namespace UnityEngine
             transform.gameObject = this;
             this.components.Add(transform);
             Engine.objects.Add(this);
-            foreach (var t in components.Where(t => t != typeof(RectTransform) && t != typeof(Transform))) AddComponent(t);
         }
 
         public bool activeSelf => active;
