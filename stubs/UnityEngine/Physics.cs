@@ -1,8 +1,7 @@
 // Stand-in for the Unity engine's physics: each collider is an axis-aligned box in world space (around its
-// turned local box). Linecast and
-// Raycast find the nearest collider a segment crosses; each step sends OnTriggerEnter/Stay/Exit to the scripts
-// of both objects of every overlapping pair where one collider is a trigger. Also CharacterController,
-// Rigidbody and NavMeshAgent.
+// turned local box). Linecast and Raycast find the nearest collider a segment crosses; each step sends
+// OnTriggerEnter/Stay/Exit to the scripts of both objects of every overlapping pair where one collider is a
+// trigger. Also CharacterController, Rigidbody and NavMeshAgent.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -19,18 +18,17 @@ namespace UnityEngine
         public Vector3 center;
 
         internal abstract Vector3 HalfSize { get; }
-        internal Vector3 Min => WorldCenter - WorldHalfSize;
-        internal Vector3 Max => WorldCenter + WorldHalfSize;
-        Vector3 WorldCenter => transform.position + transform.rotation * center;
 
-        /// <summary>Half the size of the world box around the turned local box.</summary>
-        Vector3 WorldHalfSize
+        /// <summary>The corners of the world box around the turned local box.</summary>
+        internal (Vector3 min, Vector3 max) Bounds
         {
             get
             {
                 var q = transform.rotation;
+                var middle = transform.position + q * center;
                 Vector3 e = HalfSize, ax = q * Vector3.right * e.x, ay = q * Vector3.up * e.y, az = q * Vector3.forward * e.z;
-                return new Vector3(Math.Abs(ax.x) + Math.Abs(ay.x) + Math.Abs(az.x), Math.Abs(ax.y) + Math.Abs(ay.y) + Math.Abs(az.y), Math.Abs(ax.z) + Math.Abs(ay.z) + Math.Abs(az.z));
+                var half = new Vector3(Math.Abs(ax.x) + Math.Abs(ay.x) + Math.Abs(az.x), Math.Abs(ax.y) + Math.Abs(ay.y) + Math.Abs(az.y), Math.Abs(ax.z) + Math.Abs(ay.z) + Math.Abs(az.z));
+                return (middle - half, middle + half);
             }
         }
         internal bool Live => Alive && enabled && gameObject.inWorld && gameObject.activeInHierarchy;
@@ -119,7 +117,7 @@ namespace UnityEngine
             foreach (var c in Colliders())
             {
                 if ((layerMask & (1 << c.gameObject.layer)) == 0) continue;
-                Vector3 min = c.Min, max = c.Max;
+                var (min, max) = c.Bounds;
                 float[] o = { origin.x, origin.y, origin.z }, d = { dir.x, dir.y, dir.z }, lo = { min.x, min.y, min.z }, hi = { max.x, max.y, max.z };
                 float tIn = 0, tOut = maxDistance;
                 bool inside = true;
@@ -142,9 +140,9 @@ namespace UnityEngine
             return hitInfo.collider != null;
         }
 
-        static bool Overlap(Collider a, Collider b)
+        static bool Overlap((Vector3 min, Vector3 max) a, (Vector3 min, Vector3 max) b)
         {
-            Vector3 amin = a.Min, amax = a.Max, bmin = b.Min, bmax = b.Max;
+            Vector3 amin = a.min, amax = a.max, bmin = b.min, bmax = b.max;
             return amin.x <= bmax.x && bmin.x <= amax.x && amin.y <= bmax.y && bmin.y <= amax.y && amin.z <= bmax.z && bmin.z <= amax.z;
         }
 
@@ -155,10 +153,11 @@ namespace UnityEngine
                 if (agent.Alive && agent.isActiveAndEnabled) agent.Walk(Time.deltaTime);
 
             var all = Colliders().ToArray();
+            var boxes = all.Select(c => c.Bounds).ToArray();
             var now = new HashSet<(Collider, Collider)>();
             for (int i = 0; i < all.Length; i++)
                 for (int j = i + 1; j < all.Length; j++)
-                    if ((all[i].isTrigger || all[j].isTrigger) && all[i].gameObject != all[j].gameObject && Overlap(all[i], all[j]))
+                    if ((all[i].isTrigger || all[j].isTrigger) && all[i].gameObject != all[j].gameObject && Overlap(boxes[i], boxes[j]))
                         now.Add(all[i].id < all[j].id ? (all[i], all[j]) : (all[j], all[i]));
             var before = touching;
             touching = now;
