@@ -83,7 +83,14 @@ public static class Program
         var line = new StringBuilder(new string(' ', 2 * depth) + go.name);
         if (go.GetComponent<Text>() is Text text) line.Append($" \"{text.text.Replace("\n", " / ")}\"");
         if (go.GetComponent<Graphic>() is Graphic g) line.Append($" alpha {g.color.a:0.##}");
-        if (go.GetComponent<Image>() is Image image) line.Append($" fill {image.fillAmount:0.##}");
+        var image = go.GetComponent<Image>();
+        if (image != null) line.Append($" fill {image.fillAmount:0.##}");
+        if (image != null && image.sprite != null && image.sprite.name != go.name) line.Append($" sprite {image.sprite.name}");
+        if (t.localScale.x != 1f) line.Append($" scale {t.localScale.x:0.##}");
+        var renderer = go.GetComponent<Renderer>();
+        if (renderer != null && !renderer.enabled) line.Append(" hidden");
+        if (renderer != null && renderer.materials.Length > 0 && !renderer.materials[0].textureOffset.Equals(Vector2.zero))
+            line.Append($" texture offset {renderer.materials[0].textureOffset}");
         if (go.GetComponent<Selectable>() is Selectable s) line.Append(s.interactable ? " interactable" : " not interactable");
         if (go.GetComponent<Slider>() is Slider slider) line.Append($" value {slider.value:0.##}");
         if (go.GetComponent<AudioSource>() is AudioSource a) line.Append($" sound {(a.isPlaying ? "playing" : "stopped")} volume {a.volume:0.##}");
