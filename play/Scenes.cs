@@ -142,7 +142,7 @@ public static class Scenes
             stage.stageDescription = "STAGE " + i + ": find the key and reach the exit";
             stage.stageObjectives = "Kill " + (5 * i + 5) + " zombies, find the exit, keep full health";
             stage.description = Txt("Stage" + i + "Description", card.transform, "", 0, 60);
-            stage.objectives = Txt("Stage" + i + "Objectives", card.transform, stage.stageObjectives, 0, 0);
+            stage.objectives = Txt("Stage" + i + "Objectives", card.transform, "", 0, 0);
             stage.startMissionButton = Btn("Stage" + i + "Start", card.transform, "START", typeof(LevelButton), 0, -150);
             stage.startMissionButton.GetComponent<LevelButton>().index = i;
         }

@@ -97,7 +97,7 @@ public class DataManager : MonoBehaviour
 
         if (!equippedItemInitialized)
         {
-            int berettaS                    = PlayerPrefs.GetInt(Enums.WeaponName.Handgun_Berreta + "_equipped", 1);
+            PlayerPrefs.SetInt(Enums.WeaponName.Handgun_Berreta + "_equipped", 1);
             Logger.Log("Berreta Equipped");
         }
 

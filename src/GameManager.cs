@@ -530,8 +530,8 @@ public class GameManager : MonoBehaviour
 
                 PlayerPrefs.SetInt("Stage-" + (stageIndex + 1), 1);
                 // Saving a nonzero star count here is what turns on hard mode for this stage on
-                // the next Start.
-                PlayerPrefs.SetInt("Stage-" + stageIndex + "Star", starCount);
+                // the next Start. A replay keeps the best count.
+                PlayerPrefs.SetInt("Stage-" + stageIndex + "Star", Mathf.Max(starCount, PlayerPrefs.GetInt("Stage-" + stageIndex + "Star", 0)));
                 PlayerPrefs.SetInt("Stage-" + (stageIndex + 1) + "Unlocked", 1);
                 gameFinishPanel.ShowPanel();
             }

@@ -67,8 +67,8 @@ public class GameTitle : MonoBehaviour
                 float scale = Mathf.Lerp(1, 0, lerp);
 
                 title.color = new Color(title.color.r, title.color.g, title.color.b, scale);
-                // The underline is faded through its Image colour, not its scale. Hide restores
-                // that alpha to 1.
+                // The underline is faded through its Image colour, not its scale. Show and Hide
+                // restore that alpha to 1.
                 underline.gameObject.GetComponent<Image>().color = new Color(title.color.r, title.color.g, title.color.b, scale);
             }
         }
@@ -77,6 +77,7 @@ public class GameTitle : MonoBehaviour
     public void Show()
     {
         title.color = new Color(1, 1, 1, 0);
+        underline.gameObject.GetComponent<Image>().color = new Color(1, 1, 1, 1);
         underline.gameObject.SetActive(true);
         underline.localScale = new Vector3(0, 1, 1);
         lerp = 0;

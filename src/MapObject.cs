@@ -28,10 +28,11 @@ public class MapObject : MonoBehaviour
     }
 
     /// <summary>
-    /// Only records the state. The next Update applies it.
+    /// Applies the state at once, since an inactive object gets no Update to apply it.
     /// </summary>
     public void SetState(bool state)
     {
         isAvailable = state;
+        gameObject.SetActive(state);
     }
 }

@@ -215,7 +215,6 @@ public class PlayerControl : MonoBehaviour
             }
 
             Moving(horizontal, vertical);
-            Turning();
 
             // An empty magazine triggers a reload at once; Reload does nothing when totalAmmo is
             // zero, so the gun simply stays empty.
@@ -856,8 +855,8 @@ public class PlayerControl : MonoBehaviour
         }
         else
         {
-            bullet = weapon.totalAmmo;
-            weapon.currAmmo = weapon.totalAmmo;
+            bullet = Mathf.Min(weapon.totalAmmo, weapon.bulletCapacity - weapon.currAmmo);
+            weapon.currAmmo += bullet;
         }
 
         if (weapon.gunType != Gun.Type.HANDGUN)
@@ -968,7 +967,7 @@ public class PlayerControl : MonoBehaviour
     }
 
     /// <summary>
-    /// Restores full health, stamina and ammo, and puts the first listWeapon entry back in hand.
+    /// Restores full health, stamina and ammo, and puts the equipped handgun back in hand.
     /// </summary>
     public void ResetState()
     {
@@ -983,7 +982,7 @@ public class PlayerControl : MonoBehaviour
             gun.Reset();
         }
 
-        weapon = listWeapon [0];
+        ChangeWeapon(Gun.Type.HANDGUN);
         bulletCountText.text = weapon.currAmmo.ToString();
         totalBulletCountText.text = weapon.totalAmmo.ToString();
     }

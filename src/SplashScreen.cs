@@ -81,6 +81,7 @@ public class SplashScreen : MonoBehaviour {
 			divider.localScale = new Vector3(1,1,1);
 			cyclingText.SetActive(true);
 			menuManager.isReady = true;
+			animIndex = 3;
 		}	
 	}
 

@@ -36,8 +36,8 @@ public class StageSelection : MonoBehaviour
             }
 
             description.text = stageDescription;
+            objectives.text = stageObjectives;
 
-            // The unlocked branch does not write objectives, so that text keeps its scene value.
             startMissionButton.SetActive(true);
         }else{
             description.text = "THIS STAGE IS LOCKED";

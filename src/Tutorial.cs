@@ -2,8 +2,8 @@ using UnityEngine;
 using UnityEngine.UI;
 
 /// <summary>
-/// A trigger area that shows one tutorial hint and fades it out once closed; each hint closes only
-/// once.
+/// A trigger area that shows one tutorial hint and fades it out once closed; each area shows its hint
+/// only once, and a hint reopened by the manager closes again.
 /// </summary>
 public class Tutorial : MonoBehaviour
 {
@@ -61,7 +61,7 @@ public class Tutorial : MonoBehaviour
 
     public void CloseTutorial()
     {
-        if (isEnable)
+        if (!isClosing)
         {
             isEnable = false;
             isClosing = true;

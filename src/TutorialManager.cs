@@ -57,6 +57,8 @@ public class TutorialManager : MonoBehaviour {
 	// Privates
 	private SoundManager soundManager;
 	private int currentTutorialIndex = 0;
+	// Step 0's freeze outlasts a pause: resuming goes back to the time scale the pause found.
+	private float timeScaleBeforePause = 1;
 
 	#endregion
 
@@ -175,6 +177,7 @@ public class TutorialManager : MonoBehaviour {
 			currentTutorialIndex = tutorialIndex;
 			listTutorial [tutorialIndex].tutorialUI.gameObject.SetActive (true);
 			listTutorial[tutorialIndex].tutorialBG.color = new Color (1, 1, 1, 1);
+			listTutorial[tutorialIndex].tutorialUI.color = new Color (1, 1, 1, 1);
 
 			Logger.Log ("Show Tuts : " + currentTutorialIndex);
 			if (tutorialIndex == 0) { // Slow down
@@ -202,6 +205,9 @@ public class TutorialManager : MonoBehaviour {
 		// The player and exit markers are refreshed only when pausing, so the minimap is current
 		// while the pause panel shows it.
 		RepositionMap ();
+		if (!gamePausePanel.activeInHierarchy) {
+			timeScaleBeforePause = Time.timeScale;
+		}
 		gamePausePanel.SetActive (true);
 		Time.timeScale = 0;
 	}
@@ -235,7 +241,7 @@ public class TutorialManager : MonoBehaviour {
 	}
 
 	public void ResumeGame() {
-		Time.timeScale = 1;
+		Time.timeScale = timeScaleBeforePause;
 		gamePausePanel.SetActive (false);
 	}
 

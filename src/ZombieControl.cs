@@ -108,8 +108,9 @@ public class ZombieControl : MonoBehaviour
     {
         delayVoice -= Time.deltaTime;
 
-        // Voices keep playing in the tutorial, but in a level they stop once the game is over.
-        if(delayVoice <= 0 && isTutorial || delayVoice <= 0 && !isTutorial && !gameManager.isGameOver){
+        // Voices keep playing in the tutorial, but in a level they stop once the game is over; dead
+        // and pooled zombies are silent.
+        if(state != ZombieState.DIE && state != ZombieState.INACTIVE && (delayVoice <= 0 && isTutorial || delayVoice <= 0 && !isTutorial && !gameManager.isGameOver)){
             delayVoice = Random.Range(5, 16);
             int random = Random.Range(0, listVoices.Count);
             listVoices[random].Play();
@@ -359,16 +360,14 @@ public class ZombieControl : MonoBehaviour
         if(nav.enabled){
             Vector3 targetFlatPos = new Vector3(target.transform.position.x, 0, target.transform.position.z);
             Vector3 thisFlatPos = new Vector3(transform.position.x, 0, transform.position.z);
-            // The chase is dropped once the player is beyond radiusChasing, but this call still
-            // finishes and may set a new destination.
+            // The chase is dropped once the player is beyond radiusChasing.
             if(Vector3.Distance(targetFlatPos, thisFlatPos) > radiusChasing){
                 state = ZombieState.IDLE;
                 nav.ResetPath();
             }
-
             // Inside attack range the destination is left alone so the zombie stops to attack
             // instead of pushing into the player.
-            if(!(Vector3.Distance(targetFlatPos, thisFlatPos) <= radiusAttack)){
+            else if(!(Vector3.Distance(targetFlatPos, thisFlatPos) <= radiusAttack)){
                 //Zombie run
                 if(isRunning){
                     anim.SetBool("Run", true);

@@ -151,6 +151,8 @@ namespace UnityEngine
         public static int RoundToInt(float f) => (int)MathF.Round(f, MidpointRounding.ToEven);
         public static float Sin(float f) => MathF.Sin(f);
         public static float Pow(float f, float p) => MathF.Pow(f, p);
+        public static int Min(int a, int b) => Math.Min(a, b);
+        public static int Max(int a, int b) => Math.Max(a, b);
     }
 
     public static class Random

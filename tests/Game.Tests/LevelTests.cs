@@ -10,7 +10,8 @@ public class LevelTests : GameTest
     {
         PlayerPrefs.SetInt(Consts.HAVE_SECONDARY_WEAPON, 1);
         PlayerPrefs.SetInt(Consts.HAVE_THIRD_WEAPON, 1);
-        foreach (var w in new[] { Enums.WeaponName.Handgun_Berreta, Enums.WeaponName.Rifle_MA41, Enums.WeaponName.Shotgun_Belleni_MA })
+        // The handgun is left to the first launch's default.
+        foreach (var w in new[] { Enums.WeaponName.Rifle_MA41, Enums.WeaponName.Shotgun_Belleni_MA })
             PlayerPrefs.SetInt(w + "_equipped", 1);
     }
 
@@ -79,6 +80,7 @@ public class LevelTests : GameTest
         Game.killCountObjective = 2;
         Do("wait 4");
         var handgun = Player.weapon;
+        Assert.Equal(Enums.WeaponName.Handgun_Berreta, handgun.weaponName);
         Assert.True(handgun.currAmmo < handgun.bulletCapacity);
         Do("wait 8");
         Assert.True(PlayerPrefs.GetInt(Consts.PLAYER_COIN, 0) > 7);
@@ -98,6 +100,13 @@ public class LevelTests : GameTest
         Assert.Equal(Enums.WeaponName.Rifle_MA41, Player.weapon.weaponName);
         Assert.Equal(Game.weaponStatusIcon[1], Game.currWeaponStatusIcon.sprite);
         Assert.Null(Find("WeaponSelectionPanel"));
+
+        Engine.Step();
+        Player.weapon.currAmmo = 10;
+        Player.weapon.totalAmmo = 5;
+        Do("click ReloadButton ReloadWeapon");
+        Do("wait 2");
+        Assert.Equal((15, 0), (Player.weapon.currAmmo, Player.weapon.totalAmmo));
     }
 
     [Fact]

@@ -66,6 +66,7 @@ public class MenuTests : GameTest
         var stage1 = Get<StageSelection>("Stage1");
         Assert.Equal(new[] { true, true, false }, System.Array.ConvertAll(stage1.stars, s => s.sprite == stage1.starState[1]));
         Assert.Equal(stage1.stageDescription, stage1.description.text);
+        Assert.Equal(stage1.stageObjectives, stage1.objectives.text);
 
         Do("click Stage1Start OnClick");
         Assert.Equal("Level-1", SceneManager.GetActiveScene().name);

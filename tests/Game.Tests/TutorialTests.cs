@@ -1,4 +1,5 @@
 using UnityEngine;
+using UnityEngine.UI;
 using Xunit;
 
 public class TutorialTests : GameTest
@@ -16,7 +17,7 @@ public class TutorialTests : GameTest
     }
 
     [Fact]
-    public void StepsOpenAndClearInOrderAndLeavingWithTheKeyFinishesTheTutorial()
+    public void StepsOpenAndClearInOrderAgainAfterARestartAndLeavingWithTheKeyFinishesTheTutorial()
     {
         Play("Level-tutorial");
         Do("wait 4");
@@ -30,9 +31,23 @@ public class TutorialTests : GameTest
         Assert.Equal(1, Time.timeScale);
         CloseStep(0);
 
+        Teleport(Vector3.zero);
+        Do("key Escape");
+        Do("click Restart RestartGame");
+        Do("key Escape");
+        Do("wait 4");
+        Assert.True(Shown(0));
+        Assert.Equal(1, Get<Text>("TutorialStep0").color.a);
+        Do("hold W");
+        Do("wait 0.1");
+        Do("release W");
+        CloseStep(0);
+
         Enter(1);
         Assert.True(Shown(1));
+        var yaw = Player.transform.eulerAngles.y;
         Do("key D");
+        Assert.Equal(2, (Player.transform.eulerAngles.y - yaw + 360) % 360, 3);
         CloseStep(1);
 
         Enter(2);
