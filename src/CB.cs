@@ -17,7 +17,7 @@ public class CB : MonoBehaviour {
 	/// read.
 	/// </summary>
 	public void GetState(){
-		bool isOn = (PlayerPrefs.GetInt(Consts.IS_VIBRATE, 1) == 1) ? true : false;
+		bool isOn = PlayerPrefs.GetInt(Consts.IS_VIBRATE, 1) == 1;
 		if(isOn){
 			PlayerPrefs.SetInt(Consts.IS_VIBRATE, 1);
 			indicator.SetActive(true);
@@ -32,7 +32,7 @@ public class CB : MonoBehaviour {
 	/// </summary>
 	public void SetState(){
 		if(interactable){
-			bool x = (PlayerPrefs.GetInt(Consts.IS_VIBRATE, 1) == 1) ? true : false;
+			bool x = PlayerPrefs.GetInt(Consts.IS_VIBRATE, 1) == 1;
 			if(!x){
 				PlayerPrefs.SetInt(Consts.IS_VIBRATE, 1);
 				indicator.SetActive(true);

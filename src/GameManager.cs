@@ -394,7 +394,6 @@ public class GameManager : MonoBehaviour
     /// </summary>
     public ZombieControl GetAvailableZombie()
     {
-        ZombieControl zombie = null;
         foreach (var z in zombiePool.Keys)
         {
             if (!zombiePool[z])
@@ -403,7 +402,7 @@ public class GameManager : MonoBehaviour
             }
         }
 
-        return zombie;
+        return null;
     }
 
     /// <summary>

@@ -279,7 +279,7 @@ public class PlayerControl : MonoBehaviour
                     // ratio in about 0.2 seconds; the ratio is clamped because health can go below
                     // zero.
                     hudLerp += Time.deltaTime * 5;
-                    float health = (float)currHealth / (float)playerHealth;
+                    float health = (float)currHealth / playerHealth;
                     float result = Mathf.Lerp(currScale, Mathf.Clamp(health, 0f, 1f), hudLerp);
 
                     healthBar.fillAmount = result;
@@ -388,7 +388,7 @@ public class PlayerControl : MonoBehaviour
                     else
                     {
                         hudLerp += Time.deltaTime * 5;
-                        float health = (float)currHealth / (float)playerHealth;
+                        float health = (float)currHealth / playerHealth;
                         float result = Mathf.Lerp(currScale, Mathf.Clamp(health, 0f, 1f), hudLerp);
 
                         healthBar.fillAmount = result;
@@ -768,7 +768,7 @@ public class PlayerControl : MonoBehaviour
     {
         RaycastHit hit;
 
-        if (Physics.Linecast(new Vector3(transform.position.x, transform.position.y, transform.position.z), new Vector3(Camera.main.transform.position.x, Camera.main.transform.position.y, Camera.main.transform.position.z), out hit, layerMask))
+        if (Physics.Linecast(transform.position, Camera.main.transform.position, out hit, layerMask))
         {
             if (hit.transform.tag == "Wall")
             {
@@ -904,7 +904,7 @@ public class PlayerControl : MonoBehaviour
             }
 
             // The ratio passed to the blood effect can be negative once health goes below zero.
-            bloodEffect.ShowBloodSplat((float)currHealth / (float)playerHealth);
+            bloodEffect.ShowBloodSplat((float)currHealth / playerHealth);
 
             hudLerp = 0f;
             currScale = healthBar.fillAmount;

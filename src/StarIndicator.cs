@@ -28,7 +28,7 @@ public class StarIndicator: MonoBehaviour
             {
                 // At speed 5 the growth takes about 0.2 seconds.
                 lerp += Time.deltaTime * 5;
-                float scale = (float)Mathfx.Berp (0f, 1f, lerp);
+                float scale = Mathfx.Berp (0f, 1f, lerp);
 
                 fill.localScale = new Vector3 (scale, scale, 1f);
             }

@@ -36,7 +36,7 @@ public class WeaponSelection : MonoBehaviour {
 
 		// Index of the last entry the player owns: 2 with the third weapon, 1 with the secondary,
 		// 0 otherwise.
-		indexWait = (int)(PlayerPrefs.GetInt (Consts.HAVE_THIRD_WEAPON, 0) == 1 ? 2 : (PlayerPrefs.GetInt (Consts.HAVE_SECONDARY_WEAPON, 0) == 1 ? 1 : 0));
+		indexWait = PlayerPrefs.GetInt (Consts.HAVE_THIRD_WEAPON, 0) == 1 ? 2 : (PlayerPrefs.GetInt (Consts.HAVE_SECONDARY_WEAPON, 0) == 1 ? 1 : 0);
 	}
 	
 	// Update is called once per frame

@@ -166,8 +166,7 @@ public class ZombieControl : MonoBehaviour
                         }
                     }
 
-                    var col = GetComponent<CapsuleCollider>();
-                    col.enabled = false;
+                    collider.enabled = false;
 
 
                     anim.enabled = false;
@@ -179,9 +178,8 @@ public class ZombieControl : MonoBehaviour
                     state = ZombieState.INACTIVE;
 
                     //reenable cap Collider as trigger for the next spawn
-                    var col = GetComponent<CapsuleCollider>();
-                    col.isTrigger = true;
-                    col.enabled = true;
+                    collider.isTrigger = true;
+                    collider.enabled = true;
 
                     // The animator is turned back on here so a respawned zombie animates again;
                     // the nav agent is re-enabled only when it next enters PURSUE.
