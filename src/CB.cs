@@ -32,8 +32,8 @@ public class CB : MonoBehaviour {
 	/// </summary>
 	public void SetState(){
 		if(interactable){
-			bool x = PlayerPrefs.GetInt(Consts.IS_VIBRATE, 1) == 1;
-			if(!x){
+			bool isOn = PlayerPrefs.GetInt(Consts.IS_VIBRATE, 1) == 1;
+			if(!isOn){
 				PlayerPrefs.SetInt(Consts.IS_VIBRATE, 1);
 				indicator.SetActive(true);
 			}else{

@@ -30,9 +30,9 @@ public class ChasingCamera : MonoBehaviour
 		transform.rotation  	= targetPlayer.transform.rotation;
 		transform.Rotate(rotateX, 0, 0);
 
-		Vector3 normalP 		= new Vector3(targetPlayer.transform.position.x, 0, targetPlayer.transform.position.z);
+		Vector3 targetFlatPos 		= new Vector3(targetPlayer.transform.position.x, 0, targetPlayer.transform.position.z);
 
-		Vector3 desiredPos		= normalP - transform.forward * varZ + Vector3.up * varY;
+		Vector3 desiredPos		= targetFlatPos - transform.forward * varZ + Vector3.up * varY;
 
 		transform.position 		= desiredPos;
 	}

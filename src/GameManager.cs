@@ -109,7 +109,7 @@ public class GameManager : MonoBehaviour
 
         // Bonus health grows by 30 per stage past the first. For example, stage 3 gives 60 bonus,
         // so zombies start with 160 health in hard mode and 110 in normal mode.
-        var hmBonusHealth = (stageIndex - 1) * 30;
+        var bonusHealth = (stageIndex - 1) * 30;
 
         // Pre-builds a fixed pool of 30 zombies. Each is registered as not on stage and parked
         // inactive under the container; nothing else is instantiated later.
@@ -119,13 +119,13 @@ public class GameManager : MonoBehaviour
             var zombieCtrl = zombie.GetComponent<ZombieControl>();
             if (hardMode)
             {
-                zombieCtrl.initHealth = 100 + hmBonusHealth;
-                zombieCtrl.health = 100 + hmBonusHealth;
+                zombieCtrl.initHealth = 100 + bonusHealth;
+                zombieCtrl.health = 100 + bonusHealth;
             }
             else
             {
-                zombieCtrl.initHealth = 50 + hmBonusHealth;
-                zombieCtrl.health = 50 + hmBonusHealth;
+                zombieCtrl.initHealth = 50 + bonusHealth;
+                zombieCtrl.health = 50 + bonusHealth;
             }
             zombieCtrl.state = ZombieControl.ZombieState.INACTIVE;
             zombie.name = "Zombie-" + i;

@@ -43,8 +43,8 @@ public class LevelSelectManager : MonoBehaviour
                 lerp += Time.deltaTime * 5f;
                 // Lerping from the current position, not a fixed start, gives an ease-out; the
                 // move stops once lerp reaches 1, after about 0.2 s.
-                float tempX = Mathf.Lerp(scrollArea.anchoredPosition.x, toPosX, lerp);
-                scrollArea.anchoredPosition = new Vector2(tempX, 0);
+                float scrollX = Mathf.Lerp(scrollArea.anchoredPosition.x, toPosX, lerp);
+                scrollArea.anchoredPosition = new Vector2(scrollX, 0);
             }
         }
     }

@@ -535,17 +535,17 @@ public class PlayerControl : MonoBehaviour
             bool isLeft = Input.GetKey (KeyCode.A);
 
             // D wins over A when both are held.
-            float result = isRight? 1f : (isLeft? -1f : 0f);
+            float direction = isRight? 1f : (isLeft? -1f : 0f);
 
             if (isTutorial)
             {
-                if (result != 0)
+                if (direction != 0)
                 {
                     tutorialManager.ClearedTutorial(1);
                 }
             }
 
-            transform.Rotate (new Vector3 (0, result, 0) * rotationSpeed * Time.deltaTime);
+            transform.Rotate (new Vector3 (0, direction, 0) * rotationSpeed * Time.deltaTime);
             transform.rotation = Quaternion.Euler(transform.rotation.eulerAngles.x, transform.rotation.eulerAngles.y, 0);
         }
     }
@@ -557,7 +557,7 @@ public class PlayerControl : MonoBehaviour
     GameObject GetNearestTarget()
     {
         GameObject target = null;
-        float compare = 1000;
+        float nearestDistance = 1000;
 
         foreach (GameObject obj in listZombieOnFOV)
         {
@@ -566,10 +566,10 @@ public class PlayerControl : MonoBehaviour
                 bool died = obj.GetComponent<ZombieControl>().state == ZombieControl.ZombieState.DIE;
                 float distance = Vector3.Distance(new Vector3(transform.position.x, 0, transform.position.z), new Vector3(obj.transform.position.x, 0, obj.transform.position.z));
 
-                if (distance <= compare && !died)
+                if (distance <= nearestDistance && !died)
                 {
                     target = obj;
-                    compare = distance;
+                    nearestDistance = distance;
                 }
             }
         }
@@ -593,7 +593,7 @@ public class PlayerControl : MonoBehaviour
         {
             GameObject target = GetNearestTarget();
             currentTarget = target;
-            ZombieControl enemyHealth = target != null ? target.GetComponent<ZombieControl>() : null;
+            ZombieControl enemy = target != null ? target.GetComponent<ZombieControl>() : null;
             RaycastHit hit;
 
             if (isTutorial)
@@ -617,21 +617,21 @@ public class PlayerControl : MonoBehaviour
 
                         // Hit roll from 1 to 100; targets within 2 units are always hit. With an
                         // accuracy of 70, rolls above 30 hit, giving a 70 percent chance.
-                        int accuracy = Random.Range(1, 101);
+                        int hitRoll = Random.Range(1, 101);
 
                         if (hit.distance <= 2)
                         {
-                            accuracy = 100;
+                            hitRoll = 100;
                         }
 
                         // The tutorial uses the weapon's accuracy directly, while normal levels
                         // use playerAccuracy, which ChangeWeapon copies from the weapon.
-                        if (accuracy > (100 - weapon.accuracy))
+                        if (hitRoll > (100 - weapon.accuracy))
                         {
                             // Damage falls between damage - 10 and damage inclusive, because the
                             // upper bound of the integer Random.Range is exclusive.
                             int dmg = Random.Range(weapon.damage - 10, weapon.damage + 1);
-                            enemyHealth.Hit(dmg);
+                            enemy.Hit(dmg);
                         }
                     }
                 }
@@ -651,17 +651,17 @@ public class PlayerControl : MonoBehaviour
                         gunFlare.Show();
                         weapon.PlayShootSFX();
 
-                        int accuracy = Random.Range(1, 101);
+                        int hitRoll = Random.Range(1, 101);
 
                         if (hit.distance <= 2)
                         {
-                            accuracy = 100;
+                            hitRoll = 100;
                         }
 
-                        if (accuracy > (100 - playerAccuracy))
+                        if (hitRoll > (100 - playerAccuracy))
                         {
                             int dmg = Random.Range(weapon.damage - 10, weapon.damage + 1);
-                            enemyHealth.Hit(dmg);
+                            enemy.Hit(dmg);
                         }
                     }
                 }

@@ -28,20 +28,20 @@ public class SoundManager : MonoBehaviour {
 	/// Volumes are re-read every frame, so slider changes take effect on the next frame.
 	/// </summary>
 	void Update () {
-		float vol = PlayerPrefs.GetFloat(Consts.BGM_VOLUME, 1.0f);
-		BGM_MENU.volume = vol;
-		LOGO_HORN.volume = vol;
-		BGM_1.volume = vol;
-		BGM_2.volume = vol;
-		BGM_3.volume = vol;
-		BGM_4.volume = vol;
-		BGM_5.volume = vol;
+		float bgmVolume = PlayerPrefs.GetFloat(Consts.BGM_VOLUME, 1.0f);
+		BGM_MENU.volume = bgmVolume;
+		LOGO_HORN.volume = bgmVolume;
+		BGM_1.volume = bgmVolume;
+		BGM_2.volume = bgmVolume;
+		BGM_3.volume = bgmVolume;
+		BGM_4.volume = bgmVolume;
+		BGM_5.volume = bgmVolume;
 
-		float vol2 = PlayerPrefs.GetFloat(Consts.SFX_VOLUME, 1.0f);
+		float sfxVolume = PlayerPrefs.GetFloat(Consts.SFX_VOLUME, 1.0f);
 		// Button sound plays at 40% of the SFX volume, e.g. 0.5 gives 0.2. Item sound is at full,
 		// and ZOMBIE_ATTACK_SFX is not set here.
-		BUTTON_SFX.volume = vol2 - 0.6f*vol2;
-		USE_ITEM_SFX.volume = vol2 - 0*vol2;
+		BUTTON_SFX.volume = sfxVolume - 0.6f*sfxVolume;
+		USE_ITEM_SFX.volume = sfxVolume - 0*sfxVolume;
 	}
 
 	public void PlayMenuBGM () {

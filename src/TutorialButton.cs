@@ -7,7 +7,7 @@ using UnityEngine;
 public class TutorialButton : MonoBehaviour {
 	#region Properties
 
-	private TutorialManager gameManager;
+	private TutorialManager tutorialManager;
 	private SoundManager soundManager;
 
 	#endregion
@@ -15,7 +15,7 @@ public class TutorialButton : MonoBehaviour {
 	#region Methods
 
 	void Start () {
-		gameManager = GameObject.Find ("TutorialManager").GetComponent<TutorialManager> ();
+		tutorialManager = GameObject.Find ("TutorialManager").GetComponent<TutorialManager> ();
 		soundManager = GameObject.Find ("SoundManager").GetComponent<SoundManager>();
 	}
 
@@ -26,30 +26,30 @@ public class TutorialButton : MonoBehaviour {
 
 	public void SetPlayerRun() {
 		Logger.Log ("RUN");
-		gameManager.ToggleRun (true);
+		tutorialManager.ToggleRun (true);
 	}
 
 	public void StopPlayerRun() {
-		gameManager.ToggleRun (false);
+		tutorialManager.ToggleRun (false);
 	}
 
 	public void ReloadWeapon() {
-		gameManager.ReloadWeapon ();
+		tutorialManager.ReloadWeapon ();
 	}
 
 	public void PauseGame() {
 		soundManager.PlayButtonSFX ();
-		gameManager.PauseGame ();
+		tutorialManager.PauseGame ();
 	}
 
 	public void ResumeGame() {
 		soundManager.PlayButtonSFX ();
-		gameManager.ResumeGame ();
+		tutorialManager.ResumeGame ();
 	}
 
 	public void RestartGame() {
 		soundManager.PlayButtonSFX ();
-		gameManager.RestartGame ();
+		tutorialManager.RestartGame ();
 	}
 
 	public void BackToMainMenu() {
@@ -57,7 +57,7 @@ public class TutorialButton : MonoBehaviour {
 		// Restore normal time first, since the pause panel or a tutorial step may have frozen it
 		// and the scale carries into the next scene.
 		Time.timeScale = 1.0f;
-		gameManager.RemoveSoundManager ();
+		tutorialManager.RemoveSoundManager ();
 		PlayerPrefs.SetInt (Consts.IS_LEVEL_SELECT, 0);
 		// Unlike the level-selection route, this also flags that the menu is being entered from a
 		// game.
@@ -68,14 +68,14 @@ public class TutorialButton : MonoBehaviour {
 	public void BackToLevelSelection() {
 		soundManager.PlayButtonSFX ();
 		Time.timeScale = 1.0f;
-		gameManager.RemoveSoundManager ();
+		tutorialManager.RemoveSoundManager ();
 		PlayerPrefs.SetInt (Consts.IS_LEVEL_SELECT, 1);
 		UnityEngine.SceneManagement.SceneManager.LoadScene ("MainMenu");
 	}
 
 	public void ShowWeaponSelection() {
 		soundManager.PlayButtonSFX ();
-		gameManager.ShowWeaponSelection ();
+		tutorialManager.ShowWeaponSelection ();
 	}
 	#endregion
 }

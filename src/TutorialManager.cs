@@ -117,10 +117,10 @@ public class TutorialManager : MonoBehaviour {
 			else {
 				// Fades about 0.3 alpha per second, so a full fade from 1 takes roughly 3.3
 				// seconds.
-				float dimm = initScreen.color.a - (Time.deltaTime * 0.3f);
-				if (dimm < 0.5f && !gameTitle.isShowing) {
+				float fade = initScreen.color.a - (Time.deltaTime * 0.3f);
+				if (fade < 0.5f && !gameTitle.isShowing) {
 				}
-				initScreen.color = new Color (0, 0, 0, dimm);
+				initScreen.color = new Color (0, 0, 0, fade);
 			}
 		}
 	}
@@ -180,7 +180,7 @@ public class TutorialManager : MonoBehaviour {
 			listTutorial[tutorialIndex].tutorialUI.color = new Color (1, 1, 1, 1);
 
 			Logger.Log ("Show Tuts : " + currentTutorialIndex);
-			if (tutorialIndex == 0) { // Slow down
+			if (tutorialIndex == 0) {
 				// Step 0 freezes the game until ClearedTutorial(0) sets time back to 1.
 				Time.timeScale = 0;
 			}
@@ -220,14 +220,14 @@ public class TutorialManager : MonoBehaviour {
 		float posY = playerController.transform.position.z * (miniMapSize / actualMapSize);
 
 		// For position of exit door
-		float posX2 = exitOnMapPosX * (miniMapSize / actualMapSize);
-		float posY2 = exitOnMapPosZ * (miniMapSize / actualMapSize);
+		float exitPosX = exitOnMapPosX * (miniMapSize / actualMapSize);
+		float exitPosY = exitOnMapPosZ * (miniMapSize / actualMapSize);
 
 		playerOnMiniMap.rectTransform.localPosition = new Vector2 (posX, posY);
 		// UI rotation runs opposite to world yaw, so the heading is mirrored to make the arrow
 		// turn the same way as the player.
 		playerOnMiniMap.rectTransform.localEulerAngles = new Vector3 (0, 0, 360 - playerController.transform.eulerAngles.y);
-		exitOnMiniMap.rectTransform.localPosition = new Vector2 (posX2, posY2);
+		exitOnMiniMap.rectTransform.localPosition = new Vector2 (exitPosX, exitPosY);
 	}
 
 	private void RepositionMap(GameObject obj, RectTransform indicatorOnMap) {

@@ -20,7 +20,7 @@ public class WeaponSelection : MonoBehaviour {
 
 	private float fromPosX = 72, fromPosY = -15;
 
-	private int indexWait;
+	private int lastOwnedIndex;
 	#endregion
 
 	#region Methods
@@ -36,7 +36,7 @@ public class WeaponSelection : MonoBehaviour {
 
 		// Index of the last entry the player owns: 2 with the third weapon, 1 with the secondary,
 		// 0 otherwise.
-		indexWait = PlayerPrefs.GetInt (Consts.HAVE_THIRD_WEAPON, 0) == 1 ? 2 : (PlayerPrefs.GetInt (Consts.HAVE_SECONDARY_WEAPON, 0) == 1 ? 1 : 0);
+		lastOwnedIndex = PlayerPrefs.GetInt (Consts.HAVE_THIRD_WEAPON, 0) == 1 ? 2 : (PlayerPrefs.GetInt (Consts.HAVE_SECONDARY_WEAPON, 0) == 1 ? 1 : 0);
 	}
 	
 	// Update is called once per frame
@@ -46,7 +46,7 @@ public class WeaponSelection : MonoBehaviour {
 			// before it finishes animating first.
 			if (lerp >= 1) {
 				isShowing = false;
-				switch (indexWait) {
+				switch (lastOwnedIndex) {
 				case 0:
 					if (type == Gun.Type.HANDGUN) {
 						Time.timeScale = 0;
@@ -97,7 +97,7 @@ public class WeaponSelection : MonoBehaviour {
 
 	public void Close() {
 		// Only the entry that froze time unfreezes it, mirroring the check in Update.
-		switch (indexWait) {
+		switch (lastOwnedIndex) {
 		case 0:
 			if (type == Gun.Type.HANDGUN) {
 				Time.timeScale = 1;

@@ -314,9 +314,9 @@ public class ZombieControl : MonoBehaviour
     /// </summary>
     private bool isFloor(float x, float z){
         RaycastHit hit;
-        Vector3 dir = new Vector3(x, 5, z);
+        Vector3 origin = new Vector3(x, 5, z);
         float distance = 10;
-        if(Physics.Raycast(dir, Vector3.down, out hit, distance, floorSearch)){
+        if(Physics.Raycast(origin, Vector3.down, out hit, distance, floorSearch)){
             if(hit.collider.tag == "Floor"){
                 Debug.Log("Floor");
                 return true;
