@@ -196,7 +196,6 @@ public class DataManager : MonoBehaviour
     {
         Logger.Log("purchaseSucceededEvent: " + purchase);
         var sku                             = purchase.Sku; 
-        var token                           = purchase.Token;
 
         switch (sku)
         {

@@ -14,9 +14,7 @@ public class PlayerFOV : MonoBehaviour
 
     private void OnTriggerStay(Collider coll)
     {
-        string tag = coll.tag;
-
-        if (tag == "Enemy")
+        if (coll.tag == "Enemy")
         {
             // Fires every physics step while the enemy stays inside; Shoot does its own rate
             // limiting.
@@ -26,9 +24,7 @@ public class PlayerFOV : MonoBehaviour
 
     private void OnTriggerExit(Collider coll)
     {
-        string tag = coll.tag;
-
-        if (tag == "Enemy")
+        if (coll.tag == "Enemy")
         {
             playerController.RemoveZombieFromList(coll.gameObject);
         }

@@ -42,7 +42,6 @@ namespace OnePF
     public class Purchase
     {
         public string Sku;
-        public string Token = "";
         public override string ToString() => "Purchase " + Sku;
     }
 
